@@ -21,11 +21,11 @@ namespace Balls.Models
 
         public override bool IsStatic => false;
 
-        public Button(SKCanvasView canvasView, SKRect rect, SKColor color, string caption, float textSizeScale, bool baseline)
+        public Button(SKCanvasView canvasView, SKRect rect, SKColor color, string caption, float labelScale = 1, bool enable = false)
             : base(rect, color)
         {
             _canvasView = canvasView;
-            _baseline = baseline;
+            _baseline = enable;
             Caption = caption;
 
             _paint = new SKPaint
@@ -48,7 +48,7 @@ namespace Balls.Models
                 Style = SKPaintStyle.StrokeAndFill,
                 Color = SKColors.White,
                 IsAntialias = true,
-                TextSize = rect.Height * textSizeScale
+                TextSize = rect.Height * labelScale
             };
         }
 

@@ -1,0 +1,9 @@
+namespace Balls.Behavior
+{
+	public enum ScaleResult
+	{
+		Equal,
+		LeftIsHeavier,
+		RightIsHeavier
+	}
+}
