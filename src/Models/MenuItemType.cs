@@ -1,0 +1,9 @@
+namespace Balls.Models
+{
+    public enum MenuItemType
+    {
+        Puzzle,
+        Demo,
+        About
+    }
+}

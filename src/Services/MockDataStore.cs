@@ -1,0 +1,6 @@
+namespace Balls.Services
+{
+    public class MockDataStore
+    {
+    }
+}
