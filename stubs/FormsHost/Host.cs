@@ -62,6 +62,16 @@ namespace FormsHost
             _ui.Stop();
         }
 
+        /// <summary>
+        /// Runs the work on the UI thread, between the app's own work, and gives back its result.
+        /// </summary>
+        public T Invoke<T>(Func<T> work)
+        {
+            T result = default;
+            _ui.Invoke(() => result = work());
+            return result;
+        }
+
         private void OnAlert(Page page, AlertArguments args)
         {
             _output.WriteLine($"alert: {args.Title}: {args.Message}");
