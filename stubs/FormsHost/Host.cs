@@ -187,13 +187,13 @@ namespace FormsHost
         {
             _ui.Invoke(() =>
             {
-                var element = Descendants(ShownPage).FirstOrDefault(e => e is VisualElement v && v.Effects.OfType<TouchEffect>().Any())
+                var element = Descendants(ShownPage).OfType<VisualElement>().FirstOrDefault(v => v.Effects.OfType<TouchEffect>().Any())
                     ?? throw new CommandException("the shown page takes no touch");
                 if (type == TouchActionType.Pressed)
                     _touchId++;
                 var location = new Point(x / ScreenInfo.Scale, y / ScreenInfo.Scale);
                 var args = new TouchActionEventArgs(_touchId, type, location, type != TouchActionType.Released);
-                ((VisualElement)element).Effects.OfType<TouchEffect>().First().OnTouchAction(element, args);
+                element.Effects.OfType<TouchEffect>().First().OnTouchAction(element, args);
             });
         }
 
