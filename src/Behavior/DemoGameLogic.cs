@@ -34,6 +34,8 @@ namespace Balls.Behavior
 			_etalonList.Clear();
 
 			_unknownList.AddRange(1, 12);
+			_count = 0;
+			_answer = null;
 		}
 
 		internal void SetResult(ScaleResult scaleResult)

@@ -39,6 +39,7 @@ namespace Balls.Behavior
 		public void Start()
 		{
 			UserAnswer = 0;
+			_isValidSolution = false;
 
 			var ran = new Random();
 			// Upper bound is exclusive, so balls 1 to 12.

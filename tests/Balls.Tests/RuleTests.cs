@@ -16,9 +16,9 @@ namespace Balls.Tests
 
         public void Dispose() => _phone.Dispose();
 
-        private static GameLogic Logic(int ball, bool heavy)
+        private static GameLogic Logic(int ball, bool heavy, GameLogic logic = null)
         {
-            var logic = new GameLogic();
+            logic = logic ?? new GameLogic();
             typeof(GameLogic).GetProperty(nameof(GameLogic.DesiredBall)).SetValue(logic, ball);
             typeof(GameLogic).GetProperty(nameof(GameLogic.IsDesiredBallHeavy)).SetValue(logic, heavy);
             return logic;
@@ -78,7 +78,11 @@ namespace Balls.Tests
             guessed.Scale(L(3), L(4));
             guessed.Scale(L(5), L(6));
             var early = Weighed(2);
-            foreach (var logic in new[] { guessed, early })
+            var restarted = Weighed(3);
+            restarted.SetResult(12);
+            restarted.Start();
+            Logic(12, true, restarted);
+            foreach (var logic in new[] { guessed, early, restarted })
             {
                 logic.SetResult(12);
                 Assert.Equal("It's correct, but it looks like you guessed but not solved the puzzle.", logic.GetAnswerDescription());
@@ -87,7 +91,7 @@ namespace Balls.Tests
             var wrong = Weighed(3, heavy: false);
             wrong.SetResult(9);
             Assert.Equal("You are wrong. That is ball number 12 and it is light", wrong.GetAnswerDescription());
-            Assert.Equal(3, (int)Application.Current.Properties["starsCount"]);
+            Assert.Equal(4, (int)Application.Current.Properties["starsCount"]);
         }
 
         [Fact]
@@ -117,11 +121,12 @@ namespace Balls.Tests
         [Fact]
         public void DemoFindsEachOfTheTwentyFourCasesInThreeWeighings()
         {
+            var demo = new DemoGameLogic();
             foreach (var ball in Enumerable.Range(1, 12))
             {
                 foreach (var heavy in new[] { true, false })
                 {
-                    var demo = new DemoGameLogic();
+                    demo.Start();
                     Assert.Equal("Choose one of the balls. Choose is it heavier or lighter than others.", demo.GetDescription());
                     for (int i = 0; i < 3; i++)
                     {
