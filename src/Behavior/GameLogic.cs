@@ -224,6 +224,13 @@ namespace Balls.Behavior
 
 		private void ValidateWeighing(WeighingResult item)
 		{
+			// Pans with different counts tip to the fuller one whatever the odd ball is, so such a
+			// weighing proves nothing.
+			if (item.LeftBalls.Count != item.RightBalls.Count)
+			{
+				return;
+			}
+
 			if (item.Result == ScaleResult.Equal)
 			{
 				foreach (var ball in item.LeftBalls)
