@@ -39,7 +39,7 @@ namespace TouchTracking
             }
             // Checked after the children, so children still get touches when CanMove is false.
             if (!CanMove)
-                return false;
+                return bChildInside;
             if (!bChildInside)
             {
                 switch (type)
@@ -70,7 +70,7 @@ namespace TouchTracking
                         if (_isBeingDragged && _touchId == id)
                         {
                             var loc = location - _previousPoint;
-                            Rect = new SKRect(Rect.Left + loc.X, Rect.Top + loc.Y, Rect.Right + loc.X, Rect.Bottom + loc.Y);
+                            Rect = new SKRect(Rect.Left + loc.X, Rect.Top + loc.Y, Rect.Right + loc.X, Rect.Bottom + loc.Y).KeepInside(_boundaries);
                             _isBeingDragged = false;
                             bChildInside = true;
                         }

@@ -102,6 +102,8 @@ namespace Balls.Tests
 
             ball.CanMove = false;
             Assert.False(ball.ProcessTouchEvent(3, TouchActionType.Pressed, new SKPoint(10, 30)));
+            ball.AddChild(new Models.Button(new SKCanvasView(), ball.Rect, SKColors.Red, "1"));
+            Assert.True(ball.ProcessTouchEvent(4, TouchActionType.Pressed, new SKPoint(10, 30)));
         }
 
         [Fact]
