@@ -59,10 +59,11 @@ namespace Balls.Models
             SKPoint center = new SKPoint(Rect.MidX, Rect.MidY);
             SKPoint lightLocation = center - new SKPoint(r / 2, r / 2);
             
-            using (var paint = new SKPaint()) {
+            using (var paint = new SKPaint())
+            using (var shader = SKShader.CreateTwoPointConicalGradient(lightLocation, 1f, center, r, new SKColor[] { _fillPaint.Color, _secondColor }, null, SKShaderTileMode.Clamp)) {
                 // Gradient runs from a 1-pixel circle up and left of center by half the radius out
                 // to the full radius, giving a lit highlight toward the top left.
-                paint.Shader = SKShader.CreateTwoPointConicalGradient(lightLocation, 1f, center, r, new SKColor[] { _fillPaint.Color, _secondColor }, null, SKShaderTileMode.Clamp);
+                paint.Shader = shader;
                 paint.IsAntialias = true;
                 canvas.DrawCircle(center, r, paint);
             }

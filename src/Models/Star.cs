@@ -57,6 +57,7 @@ namespace Balls.Models
             canvas.DrawPath(path, _strokePaint);
             // Winding fill also fills the inner pentagon where the star lines cross.
             canvas.DrawPath(path, (IsLighted) ? _lightedFillPaint : _fillPaint);
+            path.Dispose();
 
             base.Draw(canvas);
         }

@@ -23,13 +23,14 @@ namespace Balls.Models
 
 			var colors = new SKColor[] { new SKColor(230, 211, 255), new SKColor(144, 60, 255) };
 			using (var paint = new SKPaint())
+			using (var shader = SKShader.CreateLinearGradient(
+						new SKPoint(Rect.Left, Rect.Bottom),
+						new SKPoint(Rect.Left, Rect.Top),
+						colors,
+						null,
+						SKShaderTileMode.Clamp))
 			{
-				paint.Shader = SKShader.CreateLinearGradient(
-							new SKPoint(Rect.Left, Rect.Bottom),
-							new SKPoint(Rect.Left, Rect.Top),
-							colors,
-							null,
-							SKShaderTileMode.Clamp);
+				paint.Shader = shader;
 
 				canvas.DrawRect(Rect, paint);
 			}
