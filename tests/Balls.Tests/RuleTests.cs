@@ -77,12 +77,15 @@ namespace Balls.Tests
             guessed.Scale(L(1), L(2));
             guessed.Scale(L(3), L(4));
             guessed.Scale(L(5), L(6));
+            var uneven = Logic(12, true);
+            for (int i = 0; i < 3; i++)
+                uneven.Scale(L(12), L());
             var early = Weighed(2);
             var restarted = Weighed(3);
             restarted.SetResult(12);
             restarted.Start();
             Logic(12, true, restarted);
-            foreach (var logic in new[] { guessed, early, restarted })
+            foreach (var logic in new[] { guessed, uneven, early, restarted })
             {
                 logic.SetResult(12);
                 Assert.Equal("It's correct, but it looks like you guessed but not solved the puzzle.", logic.GetAnswerDescription());
