@@ -21,11 +21,11 @@ namespace Balls.Models
 
         public override bool IsStatic => false;
 
-        public Button(SKCanvasView canvasView, SKRect rect, SKColor color, string caption, float labelScale = 1, bool enable = false)
+        public Button(SKCanvasView canvasView, SKRect rect, SKColor color, string caption, float labelScale = 1, bool baseline = false)
             : base(rect, color)
         {
             _canvasView = canvasView;
-            _baseline = enable;
+            _baseline = baseline;
             Caption = caption;
 
             _paint = new SKPaint

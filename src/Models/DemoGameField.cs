@@ -157,7 +157,7 @@ namespace Balls.Models
                 new SKRect(x, y, x + buttonWidth * 4, y + buttonHeight), new SKColor(228, 0, 0),
                 "I'm ready",
                 labelScale: 0.75f,
-                enable: true);
+                baseline: true);
             _buttonReady.OnClick(OnReadyClick);
             AddChild(_buttonReady);
 

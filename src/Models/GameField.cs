@@ -137,7 +137,7 @@ namespace Balls.Models
                 new SKRect(x, y, x + buttonWidth, y + buttonHeight), new SKColor(228, 0, 0),
                 "Compare",
                 labelScale: 0.75f,
-                enable: true);
+                baseline: true);
             button.OnClick(OnOkClick);
             AddChild(button);
 
@@ -175,7 +175,7 @@ namespace Balls.Models
                 new SKRect(x, y, x + buttonWidth, y + buttonHeight), new SKColor(228, 0, 0),
                 "Help",
                 labelScale: 0.75f,
-                enable: true);
+                baseline: true);
             button2.OnClick(() => OnResultClick());
             AddChild(button2);
         }
