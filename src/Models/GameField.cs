@@ -120,26 +120,26 @@ namespace Balls.Models
             Box box3 = new Box(
                 new SKRect(x, y, x + w, y + infoBoxHeight), new SKColor(0, 255, 128, 125));
             x += w + h;
-            ResultBox box4 = new ResultBox(
+            ResultBox resultBox = new ResultBox(
                 new SKRect(x, y, x + w, y + infoBoxHeight), new SKColor(255, 128, 255), _gameLogic, ballDiameter);
 
             AddChild(box);
             AddChild(box2);
             AddChild(box3);
-            AddChild(box4);
+            AddChild(resultBox);
 
             var buttonWidth = ballDiameter * 4;
             var buttonHeight = ballDiameter;
 
             x = _swing.Center.X - buttonWidth / 2;
             y = _swing.Rect.Bottom + buttonHeight / 2;
-            Button button = new Button(_canvasView,
+            Button compareButton = new Button(_canvasView,
                 new SKRect(x, y, x + buttonWidth, y + buttonHeight), new SKColor(228, 0, 0),
                 "Compare",
                 labelScale: 0.75f,
                 baseline: true);
-            button.OnClick(OnOkClick);
-            AddChild(button);
+            compareButton.OnClick(OnCompareClick);
+            AddChild(compareButton);
 
             // Add balls
             for (int i = 1; i <= 12; i++)
@@ -171,23 +171,23 @@ namespace Balls.Models
             // Button
             x = _width - buttonWidth - ballBoxSpace;
             y = _height - ballDiameter - ballBoxSpace;
-            var button2 = new Button(_canvasView,
+            var helpButton = new Button(_canvasView,
                 new SKRect(x, y, x + buttonWidth, y + buttonHeight), new SKColor(228, 0, 0),
                 "Help",
                 labelScale: 0.75f,
                 baseline: true);
-            button2.OnClick(() => OnResultClick());
-            AddChild(button2);
+            helpButton.OnClick(() => OnHelpClick());
+            AddChild(helpButton);
         }
 
-        private Task OnResultClick()
+        private Task OnHelpClick()
         {
             HelpAsked?.Invoke(this, EventArgs.Empty);
 
             return Task.CompletedTask;
         }
 
-        private async Task OnOkClick()
+        private async Task OnCompareClick()
         {
             var ballsLeft = _scalepan1.GetBalls();
             var ballsRight = _scalepan2.GetBalls();
