@@ -169,12 +169,12 @@ namespace Balls.Models
                 x = 0;
                 y = 50;
 
-                var box = new Ball(i, new SKRect(x, y, x + ballDiameter, y + ballDiameter),
+                var ball = new Ball(i, new SKRect(x, y, x + ballDiameter, y + ballDiameter),
                     new SKColor(222, 222, 222),
                     new SKRect(0, 0, _width, _height));
                 // Balls are placed only by FillScale in demo mode, never by the user.
-                box.CanMove = false;
-                _startBox.AddChild(box);
+                ball.CanMove = false;
+                _startBox.AddChild(ball);
             }
         }
 
