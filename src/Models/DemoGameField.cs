@@ -23,8 +23,8 @@ namespace Balls.Models
         private readonly SKBitmap _bitmap = "Balls.Media.Background.png".LoadBitmapResource(typeof(GameField));
         private readonly SKPaint _paint;
         private Swing _swing;
-        private ScalePan _scalepan1;
-        private ScalePan _scalepan2;
+        private ScalePan _leftScalepan;
+        private ScalePan _rightScalepan;
         private string title = string.Empty;
         private string gameDescription = string.Empty;
         private int _width;
@@ -91,20 +91,20 @@ namespace Balls.Models
             y = top;
             // Each pan follows one end of the swing through the translate delegate, so the swing
             // must be created before the pans.
-            _scalepan1 = new ScalePan(new SKRect(x, y, x + scalepanWidth, y + scalepanHeight),
+            _leftScalepan = new ScalePan(new SKRect(x, y, x + scalepanWidth, y + scalepanHeight),
                 new SKColor(50, 50, 50), _swing.LeftPointTranslate);
             x = left + swingLength;
-            _scalepan2 = new ScalePan(new SKRect(x, y, x + scalepanWidth, y + scalepanHeight),
+            _rightScalepan = new ScalePan(new SKRect(x, y, x + scalepanWidth, y + scalepanHeight),
                 new SKColor(50, 50, 50), _swing.RightPointTranslate);
-            AddChild(_scalepan1);
-            AddChild(_scalepan2);
+            AddChild(_leftScalepan);
+            AddChild(_rightScalepan);
             // The swing is added after the pans so it draws on top of them.
             AddChild(_swing);
 
             var buttonWidth = ballDiameter * 2;
             var buttonHeight = ballDiameter;
 
-            x = _scalepan1.Center.X - buttonWidth / 2;
+            x = _leftScalepan.Center.X - buttonWidth / 2;
             y = _swing.Rect.Bottom + buttonHeight;
             // All five answer buttons stay hidden until the first weighing is placed by
             // OnReadyClick.
@@ -134,7 +134,7 @@ namespace Balls.Models
             _buttonEqual.OnClick(() => OnScaleButtonClick(ScaleResult.Equal));
             AddChild(_buttonEqual);
 
-            x = _scalepan2.Center.X - buttonWidth / 2;
+            x = _rightScalepan.Center.X - buttonWidth / 2;
             y = _swing.Rect.Bottom + buttonHeight;
             _buttonLessRight = new Button(_canvasView,
                 new SKRect(x, y, x + buttonWidth, y + buttonHeight), new SKColor(228, 0, 0),
@@ -202,9 +202,9 @@ namespace Balls.Models
             // ball starts.
             var (ballsLeft, ballsRight) = _gameLogic.GetBalls();
             foreach (int num in ballsLeft)
-                await _scalepan1.AddChildAnimated(_startBox.GetBall(num), _canvasView);
+                await _leftScalepan.AddChildAnimated(_startBox.GetBall(num), _canvasView);
             foreach (int num in ballsRight)
-                await _scalepan2.AddChildAnimated(_startBox.GetBall(num), _canvasView);
+                await _rightScalepan.AddChildAnimated(_startBox.GetBall(num), _canvasView);
         }
 
         /// <summary>
@@ -274,10 +274,10 @@ namespace Balls.Models
         {
             // Each AddChild to the start box takes the ball out of the pan, so index 0 is always
             // the next one; the loop ends when the pan is empty.
-            while (_scalepan1.Children.Count > 0)
-                _startBox.AddChild(_scalepan1.Children[0]);
-            while (_scalepan2.Children.Count > 0)
-                _startBox.AddChild(_scalepan2.Children[0]);
+            while (_leftScalepan.Children.Count > 0)
+                _startBox.AddChild(_leftScalepan.Children[0]);
+            while (_rightScalepan.Children.Count > 0)
+                _startBox.AddChild(_rightScalepan.Children[0]);
             // Clearing the animation returns the swing to level before the next weighing.
             _swing.Animate(null);
             _canvasView.InvalidateSurface();

@@ -25,8 +25,8 @@ namespace Balls.Models
         private readonly SKCanvasView _canvasView;
         private readonly SKBitmap _bitmap = "Balls.Media.Background.png".LoadBitmapResource(typeof(GameField));
         private Swing _swing;
-        private ScalePan _scalepan1;
-        private ScalePan _scalepan2;
+        private ScalePan _leftScalepan;
+        private ScalePan _rightScalepan;
         private string title = string.Empty;
         private string gameDescription = string.Empty;
         private int _width;
@@ -96,13 +96,13 @@ namespace Balls.Models
                 ballDiameter, new SKColor(150, 150, 150));
             x = left;
             y = top;
-            _scalepan1 = new ScalePan(new SKRect(x, y, x + scalepanWidth, y + swingScalepanHeight),
+            _leftScalepan = new ScalePan(new SKRect(x, y, x + scalepanWidth, y + swingScalepanHeight),
                 new SKColor(50, 50, 50), _swing.LeftPointTranslate);
             x = left + swingLength;
-            _scalepan2 = new ScalePan(new SKRect(x, y, x + scalepanWidth, y + swingScalepanHeight),
+            _rightScalepan = new ScalePan(new SKRect(x, y, x + scalepanWidth, y + swingScalepanHeight),
                 new SKColor(50, 50, 50), _swing.RightPointTranslate);
-            AddChild(_scalepan1);
-            AddChild(_scalepan2);
+            AddChild(_leftScalepan);
+            AddChild(_rightScalepan);
             AddChild(_swing);
 
             var infoBoxHeight = ballDiameter * 3;
@@ -189,8 +189,8 @@ namespace Balls.Models
 
         private async Task OnCompareClick()
         {
-            var ballsLeft = _scalepan1.GetBalls();
-            var ballsRight = _scalepan2.GetBalls();
+            var ballsLeft = _leftScalepan.GetBalls();
+            var ballsRight = _rightScalepan.GetBalls();
             // The game logic decides the tilt from the ball numbers on each pan, not from any
             // drawing state.
             var scaleResult = _gameLogic.Scale(ballsLeft, ballsRight);
