@@ -12,11 +12,11 @@ namespace Balls.Models
     {
         private readonly GameLogic _gameLogic;
         private readonly float _ballDiameter;
-        private readonly SKPaint _paint;
-        private readonly SKPaint _paint2;
-        private readonly SKPaint _paint3;
-        private readonly SKPaint _textPaint;
-        private readonly SKPaint _textPaint2;
+        private readonly SKPaint _innerRingPaint;
+        private readonly SKPaint _middleRingPaint;
+        private readonly SKPaint _outerRingPaint;
+        private readonly SKPaint _textOutlinePaint;
+        private readonly SKPaint _textFillPaint;
         private readonly float _strokeWidth;
         private readonly float _highlightedStrokeWidth;
         private Ball _ball;
@@ -26,28 +26,28 @@ namespace Balls.Models
             _gameLogic = gameLogic;
             _ballDiameter = ballDiameter;
 
-            _paint = new SKPaint
+            _innerRingPaint = new SKPaint
             {
                 Style = SKPaintStyle.Stroke,
                 Color = new SKColor(129, 34, 255),
                 IsAntialias = true,
                 StrokeWidth = ballDiameter / 5
             };
-            _paint2 = new SKPaint
+            _middleRingPaint = new SKPaint
             {
                 Style = SKPaintStyle.Stroke,
                 Color = new SKColor(157, 84, 255),
                 IsAntialias = true,
                 StrokeWidth = ballDiameter / 5
             };
-            _paint3 = new SKPaint
+            _outerRingPaint = new SKPaint
             {
                 Style = SKPaintStyle.Stroke,
                 Color = new SKColor(186, 133, 255),
                 IsAntialias = true,
                 StrokeWidth = ballDiameter / 5
             };
-            _textPaint = new SKPaint
+            _textOutlinePaint = new SKPaint
             {
                 Style = SKPaintStyle.Stroke,
                 Color = SKColors.White,
@@ -55,7 +55,7 @@ namespace Balls.Models
                 TextSize = rect.Height * 0.3f,
                 StrokeWidth = ballDiameter / 10
             };
-            _textPaint2 = new SKPaint
+            _textFillPaint = new SKPaint
             {
                 Style = SKPaintStyle.Fill,
                 Color = new SKColor(90, 24, 178),
@@ -63,31 +63,31 @@ namespace Balls.Models
                 TextSize = rect.Height * 0.3f
             };
 
-            _strokeWidth = _paint.StrokeWidth;
+            _strokeWidth = _innerRingPaint.StrokeWidth;
             _highlightedStrokeWidth = 0.1f * rect.Height;
         }
 
         public override void Draw(SKCanvas canvas)
         {
             // Highlight thickens all three rings to a tenth of the box height.
-            _paint.StrokeWidth = _highlight ? _highlightedStrokeWidth : _strokeWidth;
-            _paint2.StrokeWidth = _highlight ? _highlightedStrokeWidth : _strokeWidth;
-            _paint3.StrokeWidth = _highlight ? _highlightedStrokeWidth : _strokeWidth;
+            _innerRingPaint.StrokeWidth = _highlight ? _highlightedStrokeWidth : _strokeWidth;
+            _middleRingPaint.StrokeWidth = _highlight ? _highlightedStrokeWidth : _strokeWidth;
+            _outerRingPaint.StrokeWidth = _highlight ? _highlightedStrokeWidth : _strokeWidth;
 
             var radius = _ballDiameter / 2;
-            canvas.DrawCircle(Center, radius * 1.2f, _paint);
-            canvas.DrawCircle(Center, radius * 2.2f, _paint2);
-            canvas.DrawCircle(Center, radius * 3.2f, _paint3);
+            canvas.DrawCircle(Center, radius * 1.2f, _innerRingPaint);
+            canvas.DrawCircle(Center, radius * 2.2f, _middleRingPaint);
+            canvas.DrawCircle(Center, radius * 3.2f, _outerRingPaint);
             // A UserAnswer of 0 means no answer yet, since balls are numbered from 1.
             if (_gameLogic.UserAnswer == 0)
             {
                 var text = "RESULT";
                 SKRect textRect = new SKRect();
-                _textPaint.MeasureText(text, ref textRect);
+                _textOutlinePaint.MeasureText(text, ref textRect);
                 // Outlined white text is drawn first and the filled text over it at the same spot,
                 // giving a white border.
-                canvas.DrawText(text, Rect.MidX - textRect.Width / 2, Rect.MidY + textRect.Height / 2, _textPaint);
-                canvas.DrawText(text, Rect.MidX - textRect.Width / 2, Rect.MidY + textRect.Height / 2, _textPaint2);
+                canvas.DrawText(text, Rect.MidX - textRect.Width / 2, Rect.MidY + textRect.Height / 2, _textOutlinePaint);
+                canvas.DrawText(text, Rect.MidX - textRect.Width / 2, Rect.MidY + textRect.Height / 2, _textFillPaint);
             }
 
             base.Draw(canvas);
