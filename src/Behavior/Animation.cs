@@ -45,12 +45,12 @@ namespace Balls.Behavior
 		/// </summary>
 		private async Task AnimationLoop()
 		{
-			var _stopwatch = new Stopwatch();
-			_stopwatch.Start();
+			var stopwatch = new Stopwatch();
+			stopwatch.Start();
 
-			while (_stopwatch.Elapsed.TotalMilliseconds < _duration)
+			while (stopwatch.Elapsed.TotalMilliseconds < _duration)
 			{
-				var part = (float)(_stopwatch.Elapsed.TotalMilliseconds / _duration); // from 0 to 1
+				var part = (float)(stopwatch.Elapsed.TotalMilliseconds / _duration); // from 0 to 1
 				Value = _startValue + (_endValue - _startValue) * part;
 				_canvasView.InvalidateSurface();
 
@@ -58,7 +58,7 @@ namespace Balls.Behavior
 				await Task.Delay(TimeSpan.FromSeconds(1.0 / 30));
 			}
 
-			_stopwatch.Stop();
+			stopwatch.Stop();
 		}
 	}
 }
