@@ -275,13 +275,13 @@ namespace Balls.Behavior
 			}
 		}
 
-		private BallList GetAllOthers(List<int> leftBalls, List<int> rigthBalls)
+		private BallList GetAllOthers(List<int> leftBalls, List<int> rightBalls)
 		{
 			var result = new BallList();
 
 			for (int i = 1; i <= 12; i++)
 			{
-				if(!leftBalls.Contains(i) && !rigthBalls.Contains(i))
+				if(!leftBalls.Contains(i) && !rightBalls.Contains(i))
 				{
 					result.Add(i);
 				}
