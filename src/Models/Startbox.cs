@@ -91,7 +91,7 @@ namespace Balls.Models
 			{
 				if (child is Ball && ((Ball)child).Number == ballNumber)
 				{
-					return (Ball)child;
+					return child;
 				}
 			}
 
