@@ -46,8 +46,6 @@ namespace Balls.Views
         void CanvasView_PaintSurface(object sender, SKPaintSurfaceEventArgs e)
         {
             SKCanvas canvas = e.Surface.Canvas;
-            int w = e.Info.Width;
-            int h = e.Info.Height;
             // Init needs the surface pixel size, known only at paint time.
             if (!_gameField.IsInitialized)
                 _gameField.Init(e.Info);

@@ -77,8 +77,6 @@ namespace Balls.Views
         void CanvasView_PaintSurface(object sender, SKPaintSurfaceEventArgs e)
         {
             SKCanvas canvas = e.Surface.Canvas;
-            int w = e.Info.Width;
-            int h = e.Info.Height;
             // Runs once per field, on the first paint after StartNewGame, when the surface size is
             // known.
             if (!_gameField.IsInitialized)
