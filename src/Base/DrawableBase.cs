@@ -118,7 +118,7 @@ namespace Balls.Base
             canvas.DrawText(text, Rect.Left + x - x0, Rect.Top + y - y0 + delta, paint);
         }
 
-        internal async Task AddChildAnimated(IDrawable drawable, SKCanvasView _canvasView)
+        internal async Task AddChildAnimated(IDrawable drawable, SKCanvasView canvasView)
         {
             int steps = 20;
             // Integer division gives 50 / 20 = 2 ms per step, so the whole move takes about 40 ms
@@ -135,7 +135,7 @@ namespace Balls.Base
                     drawable.Rect.Top + dy,
                     drawable.Rect.Right + dx,
                     drawable.Rect.Bottom + dy);
-                _canvasView.InvalidateSurface();
+                canvasView.InvalidateSurface();
                 await Task.Delay(delay);
             }
             // The drawable is attached only after the animation finishes, so it is not yet a child
